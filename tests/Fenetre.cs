@@ -18,15 +18,21 @@ class Racine
 	public readonly string Chemin = Path.Combine(Path.GetTempPath(), "tcc-" + Guid.NewGuid().ToString("N"));
 	public string Rapports { get { return Path.Combine(Chemin, "schematrons", "rapports"); } }
 
+	static readonly string stubs = Stubs();
+
+	static string Stubs()
+	{
+		string dossier = AppDomain.CurrentDomain.BaseDirectory;
+		while (!Directory.Exists(Path.Combine(dossier, "stubs"))) {
+			dossier = Path.GetDirectoryName(dossier);
+		}
+		dossier = Path.Combine(dossier, "stubs");
+		Environment.SetEnvironmentVariable("PATH", dossier + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
+		return dossier;
+	}
+
 	public Racine(string specificBat = "", bool avecMoteur = true)
 	{
-		string stubs = AppDomain.CurrentDomain.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(stubs, "stubs"))) {
-			stubs = Path.GetDirectoryName(stubs);
-		}
-		stubs = Path.Combine(stubs, "stubs");
-		Environment.SetEnvironmentVariable("PATH", stubs + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
-
 		Directory.CreateDirectory(Rapports);
 		if (avecMoteur) {
 			Directory.CreateDirectory(Path.Combine(Chemin, "schematrons", "moteur"));
