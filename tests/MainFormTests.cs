@@ -30,7 +30,7 @@ public class MainFormTests
 	}
 
 	[Fact]
-	public void PickingTheCdaRefusesANameWithSpaces()
+	public void PickingTheCdaRefusesANameWithSpacesAndThenTheSchematronIsTaken()
 	{
 		Racine racine = new Racine();
 		using (Fenetre f = new Fenetre()) {
@@ -42,6 +42,10 @@ public class MainFormTests
 			f.FichierAChoisir = racine.Ecrire("doc1.xml", CdaValide);
 			f.Cliquer("btnSelectRepCDA");
 			Assert.Equal(f.FichierAChoisir, f.Get<TextBox>("tbCheminCDA").Text);
+
+			f.FichierAChoisir = racine.Ecrire("schematrons/regles.sch", Regles);
+			f.Cliquer("btnSelectRepSCH");
+			Assert.Equal(f.FichierAChoisir, f.Get<TextBox>("tbCheminSCH").Text);
 		}
 	}
 
