@@ -146,7 +146,8 @@ namespace TCC_GUI
 		{
 			if (System.IO.File.Exists(tbCheminCDA.Text)) {
 				//suppression des anciens fichiers
-				foreach (string pdfFile in Directory.EnumerateFiles(sCheminRapport, System.IO.Path.GetFileNameWithoutExtension(tbCheminCDA.Text)+"*.xml"))
+				foreach (string sSuffixe in new string[] {"_verif", "_valid"})
+				foreach (string pdfFile in Directory.EnumerateFiles(sCheminRapport, System.IO.Path.GetFileNameWithoutExtension(tbCheminCDA.Text)+sSuffixe+"*.xml"))
 				{
 					System.IO.File.Delete(pdfFile);
 				}
@@ -415,12 +416,11 @@ namespace TCC_GUI
 		/// <summary>
 		/// Returns the errorCount attribute of the _validCDA report. It returns 0 when the
 		/// attribute is missing or is not a number, and -1 when the report file does not exist.
-		/// This report is looked for under &lt;CDA folder&gt;\schematrons\rapports, not under
-		/// sCheminRapport.
+		/// This report is looked for under sCheminRapport, where traiterRapports lists it.
 		/// </summary>
 		public int CDAestValide()
 		{
-			string cheminRapport = System.IO.Path.GetDirectoryName(tbCheminCDA.Text) + @"\schematrons\rapports\"+System.IO.Path.GetFileNameWithoutExtension(tbCheminCDA.Text)+"_validCDA.xml";
+			string cheminRapport = sCheminRapport + @"\"+System.IO.Path.GetFileNameWithoutExtension(tbCheminCDA.Text)+"_validCDA.xml";
 
 			if (System.IO.File.Exists(cheminRapport)) {
 				XmlDocument XMLdoc = new XmlDocument();
@@ -450,7 +450,7 @@ namespace TCC_GUI
 			
 			// Uses the same path as CDAestValide. The file must exist, because Load throws
 			// otherwise.
-			string cheminRapport = System.IO.Path.GetDirectoryName(tbCheminCDA.Text) + @"\schematrons\rapports\"+System.IO.Path.GetFileNameWithoutExtension(tbCheminCDA.Text)+"_validCDA.xml";
+			string cheminRapport = sCheminRapport + @"\"+System.IO.Path.GetFileNameWithoutExtension(tbCheminCDA.Text)+"_validCDA.xml";
 			
 			sContenuErrors = sContenuErrors +
 			"<Font size=2> <B> " + "Rapport de conformité du document au standard CDA R2" + "</B> </Font> <BR><HR>";
@@ -481,7 +481,7 @@ namespace TCC_GUI
 			{
 				sContenuErrors = sContenuErrors + "<HR>";
 				sContenuErrors = sContenuErrors + "<Font size=2 > Erreur:<BR>";
-				sContenuErrors = sContenuErrors + "<Font color='red'>" + XNdiag.InnerText  + "</Font><BR>";
+				sContenuErrors = sContenuErrors + "<Font color='red'>" + System.Net.WebUtility.HtmlEncode(XNdiag.InnerText)  + "</Font><BR>";
 			}
 
 			webBrowser1.DocumentText = dec + sContenuErrors +fin;

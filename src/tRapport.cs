@@ -95,14 +95,13 @@ namespace TCC_GUI
                 vXmlNamespaceManager.AddNamespace("svrl", "http://purl.oclc.org/dsdl/svrl");
 
                 // When no failed-assert carries a role, every failed-assert counts as an error and
-                // warnings count as zero. Once any role is present, only asserts whose role
-                // matches exactly are counted, so an assert without a role is then counted under
-                // neither type.
+                // warnings count as zero. Once any role is present, asserts whose role matches
+                // exactly are counted, and an assert without a role still counts as an error.
                 double vNbErrCrit = getNumericValueXPath("count(//svrl:failed-assert/@role)");
 
                 if (vNbErrCrit > 0)
                 {
-                    double vNbErrors = getNumericValueXPath("count(//svrl:failed-assert[@role='" + pTypeErreur + "'])");
+                    double vNbErrors = getNumericValueXPath("count(//svrl:failed-assert[@role='" + pTypeErreur + "'" + (pTypeErreur.ToLower() == "error" ? " or not(@role)" : "") + "])");
                     return vNbErrors;
                 }
                 else if (pTypeErreur.ToLower() == "error")
@@ -171,7 +170,7 @@ namespace TCC_GUI
             RazReport();
 
             //Permet de ne pas rentrer dans l'analyse du rapport qui est un InfoPath
-            if (sFichierRapport.EndsWith("_validCDA.xml"))
+            if (sFichierRapport != null && sFichierRapport.EndsWith("_validCDA.xml"))
                 return;
 
             try
@@ -216,12 +215,11 @@ namespace TCC_GUI
 
                 try
                 {
-                    // The list is filled only when errors exist. It then takes every
-                    // failed-assert, warnings included, so when nbErreurs is zero no warnings are
-                    // listed either.
+                    // The list is filled when errors or warnings exist, and takes every
+                    // failed-assert.
                     nbErreurs = getNbErrors("error");
-                    //Si des problèmes (erreurs), reconstruire la liste
-                    if (nbErreurs>0)
+                    //Si des problèmes (erreurs, warnings), reconstruire la liste
+                    if (nbErreurs>0 || nbWarnings>0)
                     {                       
                         XmlDocument vlDoc = new XmlDocument();
                         vlDoc.Load(sFichierRapport);
@@ -237,10 +235,11 @@ namespace TCC_GUI
                         foreach (XmlNode vNode in vlNodes)
                         {
                             vErreur = new tErreur();
-                            vErreur.wMessage = vNode.InnerText;
+                            // The entries are shown as HTML, so the report's text is encoded.
+                            vErreur.wMessage = System.Net.WebUtility.HtmlEncode(vNode.InnerText);
                             // location is required. If it is absent, the exception ends the loop,
                             // leaves the list partly filled and is shown by the message box below.
-                            vErreur.wLocalisation = vNode.Attributes["location"].Value;
+                            vErreur.wLocalisation = System.Net.WebUtility.HtmlEncode(vNode.Attributes["location"].Value);
                             // Role peut etre absent ...
                             try
                             {

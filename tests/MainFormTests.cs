@@ -120,8 +120,14 @@ public class MainFormTests
 
 			tRapport rapport = f.Ouvrir("doc1_verif_regles.xml");
 			Assert.Equal("Regles de test", rapport.sTitre);
-			Assert.Equal(new[] { 1.0, 1.0 }, new[] { rapport.nbErreurs, rapport.nbWarnings });
+			Assert.Equal(new[] { 2.0, 1.0 }, new[] { rapport.nbErreurs, rapport.nbWarnings });
 
+			f.Ouvrir("doc1_validCDA.xml");
+
+			// A CDA outside the root: its reports are still read from the root's rapports.
+			f.Get<TextBox>("tbCheminCDA").Text = racine.Ecrire("schematrons/doc1.xml", CdaValide);
+			f.Cliquer("btnAfficherRapports");
+			Assert.Equal("Nombre d'erreurs: 2", f.Get<Label>("labelNbrErreursCDA").Text);
 			f.Ouvrir("doc1_validCDA.xml");
 			Assert.Empty(f.Messages);
 		}

@@ -28,7 +28,7 @@ public class tRapportTests
 	[Fact]
 	public void CreateReportCountsErrorsAndWarningsByRole()
 	{
-		tRapport rapport = Rapport(Svrl("role='warning'", "role='error'"));
+		tRapport rapport = Rapport(Svrl("role='warning'", "role='error'").Replace("un id.", "un &lt;id&gt;."));
 
 		Assert.False(rapport.bRapportEnErreur);
 		Assert.Equal("doc1.xml", rapport.sDocumentAnalyse);
@@ -38,7 +38,7 @@ public class tRapportTests
 		Assert.Equal(2, rapport.nbErreurs);
 		Assert.Equal(1, rapport.nbWarnings);
 		Assert.Equal(new[] { "error", "warning", "error" }, rapport.listeErreurs.Select(e => e.wRole));
-		Assert.Equal("Le document doit avoir un id.", rapport.listeErreurs[0].wMessage);
+		Assert.Equal("Le document doit avoir un &lt;id&gt;.", rapport.listeErreurs[0].wMessage);
 	}
 
 	[Fact]
@@ -61,5 +61,9 @@ public class tRapportTests
 		Assert.Equal(1, rapport.nbErreurs);
 		Assert.Equal("error", rapport.listeErreurs.Single().wRole);
 		Assert.Contains("Impossible de lire", rapport.listeErreurs.Single().wMessage);
+
+		rapport = new tRapport(Path.GetTempFileName() + ".absent");
+		rapport.createReport();
+		Assert.Equal("error", rapport.listeErreurs.Single().wRole);
 	}
 }
