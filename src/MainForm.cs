@@ -80,10 +80,10 @@ namespace TCC_GUI
 			try {
 				// The check compares only the last folder name of each path, and the comparison is
 				// case-sensitive.
-				bool bExiste1 = System.IO.Path.GetFileName(sCheminMoteur).Equals(sNomRepertoireMoteur);
-				bool bExiste2 = System.IO.Path.GetFileName(sCheminSchematron).Equals(sNomRepertoireSchematron);
+				bool bNomMoteurCorrect = System.IO.Path.GetFileName(sCheminMoteur).Equals(sNomRepertoireMoteur);
+				bool bNomSchematronCorrect = System.IO.Path.GetFileName(sCheminSchematron).Equals(sNomRepertoireSchematron);
 				
-				if ((!bExiste1) || (!bExiste2))	{
+				if ((!bNomMoteurCorrect) || (!bNomSchematronCorrect))	{
 					System.Windows.Forms.MessageBox.Show("La structure de l'arborescence des répertoires est incorrecte. Structure attendue: \\schematrons\\moteur ");
 					// Exit only posts the request to close. The rest of this handler still runs.
 					Application.Exit();
@@ -147,9 +147,9 @@ namespace TCC_GUI
 			if (System.IO.File.Exists(tbCheminCDA.Text)) {
 				//suppression des anciens fichiers
 				foreach (string sSuffixe in new string[] {"_verif", "_valid"})
-				foreach (string pdfFile in Directory.EnumerateFiles(sCheminRapport, System.IO.Path.GetFileNameWithoutExtension(tbCheminCDA.Text)+sSuffixe+"*.xml"))
+				foreach (string sFichierRapport in Directory.EnumerateFiles(sCheminRapport, System.IO.Path.GetFileNameWithoutExtension(tbCheminCDA.Text)+sSuffixe+"*.xml"))
 				{
-					System.IO.File.Delete(pdfFile);
+					System.IO.File.Delete(sFichierRapport);
 				}
 			
 				// Blocks until the batch process exits, so traiterRapports only reads reports once
@@ -162,7 +162,7 @@ namespace TCC_GUI
 			}
 		}
 		
-		void btnAfficherRapport(object sender, System.EventArgs e)
+		void BtnAfficherRapportsClick(object sender, System.EventArgs e)
 		{
 			// Clears the pane, so that if no report row is opened the earlier content does not
 			// stay visible.
@@ -647,7 +647,7 @@ namespace TCC_GUI
 			this.btnAfficherRapports.TabIndex = 10;
 			this.btnAfficherRapports.Text = "Affichage des rapports";
 			this.btnAfficherRapports.UseVisualStyleBackColor = true;
-			this.btnAfficherRapports.Click += new System.EventHandler(this.btnAfficherRapport);
+			this.btnAfficherRapports.Click += new System.EventHandler(this.BtnAfficherRapportsClick);
 			// 
 			// splitContainer1
 			// 
