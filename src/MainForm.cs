@@ -271,10 +271,9 @@ namespace TCC_GUI
 			dataGridView1.Rows.Clear();
 			
 			int nbLigne=0;
-			string sFullPath = sCheminSchematron+@"\"+sNomRepertoireRapport;
 			string sFilePrefixe = System.IO.Path.GetFileNameWithoutExtension(tbCheminCDA.Text);
 
-			DirectoryInfo dirInfo = new DirectoryInfo(sFullPath);
+			DirectoryInfo dirInfo = new DirectoryInfo(sCheminRapport);
 			FileInfo[] Files = dirInfo.GetFiles();
 
 			foreach(FileInfo file in Files)
@@ -284,7 +283,7 @@ namespace TCC_GUI
 				if (file.Name.StartsWith(sFilePrefixe+"_verif") || file.Name.StartsWith(sFilePrefixe+"_valid")) {
 				    dataGridView1.Rows.Add(1, imageListVoyants.Images[0], file.Name);
 					
-				    RAPPORT.setNewFileName(sFullPath+@"\"+file.Name);
+				    RAPPORT.setNewFileName(sCheminRapport+@"\"+file.Name);
 				    
 				    //Comparaison avec la CDA
 				    if (file.Name.EndsWith("_validCDA.xml")) {
@@ -402,14 +401,13 @@ namespace TCC_GUI
 		{
 		    // Column 2 holds the file name that was added in traiterRapports.
 		    string nomFichier = dataGridView1.Rows[numLigne].Cells[2].Value.ToString();
-		    string sFullPath = sCheminSchematron+@"\"+sNomRepertoireRapport;
 		    
 		    // A _validCDA report is shown by afficheRapportCDA. Every other report goes through
 		    // tRapport.
 		    if (nomFichier.EndsWith("_validCDA.xml")) {
 		    	afficheRapportCDA();
 		    } else {
-				analyseRapport(sFullPath,nomFichier);	
+				analyseRapport(sCheminRapport,nomFichier);	
 		    }
 		}
 		

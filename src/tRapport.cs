@@ -80,12 +80,10 @@ namespace TCC_GUI
         /// <returns></returns>
         public double getNbErrors(string pTypeErreur)
         {
-            string vFichierRapport = sFichierRapport;
-
             try
             {
                 //Créer une instance de XPathDocument et charger le fichier XML contenant les requêtes.
-                XPathDocument vXPathDocument = new XPathDocument(vFichierRapport);
+                XPathDocument vXPathDocument = new XPathDocument(sFichierRapport);
 
                 //Créer un objet navigator et initialiser
                 XPathNavigator vXPathNavigator = vXPathDocument.CreateNavigator();
@@ -101,13 +99,11 @@ namespace TCC_GUI
 
                 if (vNbErrCrit > 0)
                 {
-                    double vNbErrors = getNumericValueXPath("count(//svrl:failed-assert[@role='" + pTypeErreur + "'" + (pTypeErreur.ToLower() == "error" ? " or not(@role)" : "") + "])");
-                    return vNbErrors;
+                    return getNumericValueXPath("count(//svrl:failed-assert[@role='" + pTypeErreur + "'" + (pTypeErreur.ToLower() == "error" ? " or not(@role)" : "") + "])");
                 }
                 else if (pTypeErreur.ToLower() == "error")
                 {
-                    double vNbErrors = getNumericValueXPath("count(//svrl:failed-assert)");
-                    return vNbErrors;
+                    return getNumericValueXPath("count(//svrl:failed-assert)");
                 }
                 else
                 {
@@ -164,7 +160,6 @@ namespace TCC_GUI
         {
             tErreur vErreur;
 
-            string vFichierRapport = sFichierRapport;
             // The reset comes before the early return, so a skipped report leaves no values from
             // the previous report behind.
             RazReport();
@@ -176,7 +171,7 @@ namespace TCC_GUI
             try
             {
                 //Créer une instance de XPathDocument et charger le fichier XML contenant les requêtes. (Rapport généré)
-                XPathDocument vXPathDocument = new XPathDocument(vFichierRapport);
+                XPathDocument vXPathDocument = new XPathDocument(sFichierRapport);
 
                 //Créer un objet navigator et initialiser
                  XPathNavigator vXPathNavigator = vXPathDocument.CreateNavigator();
@@ -268,12 +263,12 @@ namespace TCC_GUI
                 // An unreadable report becomes one synthetic error entry, so the display still
                 // shows one error with the file name as the analysed document.
                 vErreur = new tErreur();
-                vErreur.wMessage = "Impossible de lire le fichier " + vFichierRapport + " :<BR> " + Environment.NewLine + "Le rapport généré n'est pas un XML correct <BR>";
+                vErreur.wMessage = "Impossible de lire le fichier " + sFichierRapport + " :<BR> " + Environment.NewLine + "Le rapport généré n'est pas un XML correct <BR>";
                 vErreur.wMessage = vErreur.wMessage + Environment.NewLine + vExceptionLoadReport.Message;
-                vErreur.wLocalisation = "Rapport " + vFichierRapport;
+                vErreur.wLocalisation = "Rapport " + sFichierRapport;
                 vErreur.wRole = "error";
                 listeErreurs.Add(vErreur);
-                sDocumentAnalyse        = vFichierRapport;
+                sDocumentAnalyse        = sFichierRapport;
                 sDateHeureExecution     = "";
                 sSchemaUtilise          = "";
                 sPhase                  = "";
@@ -324,10 +319,8 @@ namespace TCC_GUI
         /// <returns></returns>
         public double getNumericValueXPath(string pExpression)
         {
-            string vFichierRapport = sFichierRapport;
-
             //Créer une instance de XPathDocument et charger le fichier XML contenant les requêtes.
-            XPathDocument vXPathDocument = new XPathDocument(vFichierRapport);
+            XPathDocument vXPathDocument = new XPathDocument(sFichierRapport);
 
             //Créer un objet navigator et initialiser
             XPathNavigator vXPathNavigator = vXPathDocument.CreateNavigator();
@@ -337,14 +330,10 @@ namespace TCC_GUI
             vXmlNamespaceManager.AddNamespace("svrl", "http://purl.oclc.org/dsdl/svrl");
 
             //Evaluer le chemin complet du XPathExpression.
-            string vExpression = pExpression;
-
             // count() expressions evaluate to a double, which this cast relies on. An expression
             // returning a node-set or string would make the cast throw. The file is reloaded on
             // every call, so the result always reflects what is on disk now.
-            double vResult = (double)vXPathNavigator.Evaluate(vExpression, vXmlNamespaceManager);
-
-            return vResult;
+            return (double)vXPathNavigator.Evaluate(pExpression, vXmlNamespaceManager);
         }
 
     }
