@@ -58,7 +58,7 @@ namespace TCC_GUI
         /// <summary>
         /// Constructeur 
         /// </summary>
-        /// <param name = "pFichierRapport" ></ param >
+        /// <param name="pFichierRapport"></param>
         public tRapport(string pFichierRapport)
         {
             bRapportEnErreur = false;
@@ -76,7 +76,7 @@ namespace TCC_GUI
         /// <summary>
         /// Lecture du nombre d'erreurs dans l'attribut role du rapport généré
         /// </summary>
-        /// <param name = "pTypeErreur"></ param >
+        /// <param name="pTypeErreur"></param>
         /// <returns></returns>
         public double getNbErrors(string pTypeErreur)
         {
@@ -124,7 +124,7 @@ namespace TCC_GUI
         /// Si le fichier rapport disparait ou n'existe plus, on reset
         /// (Le fichier est efface apres chaque validation pour conserver la validité du rapport affiché)
         /// </summary>
-        /// <param name = "pFichierRapport"></ param >
+        /// <param name="pFichierRapport"></param>
         public void setNewFileName(string pFichierRapport)
         {
             // Unlike the constructor, this does not check that the file exists; it is only read
@@ -135,7 +135,7 @@ namespace TCC_GUI
         }
 
         /// <summary>
-        /// Raz des variables liées au rapport [séparé pour donner la possibilité de reset']
+        /// Raz des variables liées au rapport [séparé pour donner la possibilité de reset]
         /// </summary>
         public void RazReport()
         {
@@ -283,7 +283,7 @@ namespace TCC_GUI
         /// <summary>
         /// Récupération d'une chaine en XPATH
         /// </summary>
-        /// <param name = "pExpression" ></ param >
+        /// <param name="pExpression"></param>
         /// <returns></returns>
         public string getStringValueXPath(string pExpression)
         {
@@ -315,7 +315,7 @@ namespace TCC_GUI
         /// <summary>
         /// Recuperation d'une valeur numérique en XPATH
         /// </summary>
-        /// <param name = "pExpression" ></ param >
+        /// <param name="pExpression"></param>
         /// <returns></returns>
         public double getNumericValueXPath(string pExpression)
         {
