@@ -122,8 +122,6 @@ public class MainFormTests
 			Assert.Equal("Regles de test", rapport.sTitre);
 			Assert.Equal(new[] { 2.0, 1.0 }, new[] { rapport.nbErreurs, rapport.nbWarnings });
 
-			f.Ouvrir("doc1_validCDA.xml");
-
 			// A CDA outside the root: its reports are still read from the root's rapports.
 			f.Get<TextBox>("tbCheminCDA").Text = racine.Ecrire("schematrons/doc1.xml", CdaValide);
 			f.Cliquer("btnAfficherRapports");
